@@ -1,0 +1,21 @@
+using System;
+using Plugin.LogEventSinks;
+using Serilog;
+using Serilog.Configuration;
+using Serilog.Formatting;
+
+namespace Plugin.Extensions
+{
+    public static class LoggerSinkConfigurationExtensions
+    {
+        /// <summary>
+        /// With a null formatProvider, messages are rendered using the current culture.
+        /// </summary>
+        public static LoggerConfiguration IikoSink(
+            this LoggerSinkConfiguration loggerConfiguration,
+            IFormatProvider formatProvider = null)
+        {
+            return loggerConfiguration.Sink(new IikoSink(formatProvider));
+        }
+    }
+}
