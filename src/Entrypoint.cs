@@ -53,7 +53,7 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", "plugin")
                 .Enrich.WithProperty("ReleaseVersion", "1.6.12")
                 .Enrich.WithProperty("ReleaseType", "dev")
-                .WriteTo.Http(Consts.ElkUrl)
+                .WriteTo.Http(Consts.ElkUrl, queueLimitBytes: null)
                 .WriteTo.Sentry(
                     item =>
                     {
