@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Plugin;
 using Plugin.Extensions;
 using Resto.Front.Api;
 using Serilog;
-using Serilog.Events;
 using Xunit;
 
 namespace Plugin.Tests
