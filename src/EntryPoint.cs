@@ -32,7 +32,7 @@ namespace Plugin
                 // events reach every sink.
                 this.InitializeComponents();
                 ViewSession.Initialize();
-                SailPlayEntry.Run(this.subscriptions, "iiko-sailplay", "dev", "1.6.12");
+                SailPlayEntry.Run(this.subscriptions, Consts.ProjectName, Consts.ReleaseType, Consts.ReleaseVersion);
             }
             catch (Exception e)
             {
@@ -49,10 +49,10 @@ namespace Plugin
         private static void InitializeLogger()
         {
             Serilog.Log.Logger = new Serilog.LoggerConfiguration()
-                .Enrich.WithProperty("ProjectName", "iiko-sailplay")
-                .Enrich.WithProperty("SourceName", "plugin")
-                .Enrich.WithProperty("ReleaseVersion", "1.6.12")
-                .Enrich.WithProperty("ReleaseType", "dev")
+                .Enrich.WithProperty("ProjectName", Consts.ProjectName)
+                .Enrich.WithProperty("SourceName", Consts.SourceName)
+                .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
+                .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Http(Consts.ElkUrl, queueLimitBytes: null)
                 .WriteTo.Sentry(
                     item =>
