@@ -2,7 +2,6 @@ using System;
 using Plugin.LogEventSinks;
 using Serilog;
 using Serilog.Configuration;
-using Serilog.Formatting;
 
 namespace Plugin.Extensions
 {
